@@ -1,0 +1,65 @@
+using Engine;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Collapsing
+{
+    /// <summary>
+    /// A record of the operation that was executed, the results from that operation and what resources were granted by that operation
+    /// </summary>
+    public class GridOperationWithResults
+    {
+        /// <summary>
+        /// Record of one accepted operation with its result and the resources it granted.
+        /// </summary>
+        public IGridOperation Operation { get; set; }
+
+        public List<Resource> Payouts { get; set; }
+
+        public GridOperationResult Result { get; set; }
+
+        public int PayoutScalarState { get; set; }
+
+        public List<Point> WinningSymbols
+        {
+            get
+            {
+                return Result.GridPoints.ToPoints();
+            }
+        }
+
+        public GridOperationWithResults(IGridOperation operation, GridOperationResult result)
+        {
+            Operation = operation;
+            Result = result;
+
+            // One resource per grant modifier, each counted at the full result.Payout, not at the
+            // modifier's own amount.
+            var grandResources = new List<Resource>();
+            //make sure we properly grant all of the resources that this operation has a modifier for
+            foreach (var resourceGrant in result.ResourceGrants)
+            {
+                var newResource = new Resource();
+                newResource.Name = resourceGrant.Name;
+                newResource.Count = result.Payout;
+
+                grandResources.Add(newResource);
+            }
+
+            Payouts = new List<Resource>(grandResources);
+        }
+
+     
+
+        public override string ToString()
+        {
+            string rtn = "";
+            foreach (var item in WinningSymbols)
+            {
+                // The format has two placeholders, so only X is written and Y is dropped.
+                rtn = string.Format("{0}, {1}", rtn, item.X, item.Y);
+            }
+            return rtn;
+        }
+    }
+}
