@@ -7,7 +7,7 @@ namespace Collapsing
 		/// <summary>
 		/// A missing key starts at the given amount, so the first increment needs no seeding.
 		/// </summary>
-		public static void Increment<TKey>(this IDictionary<TKey, int> dictionary, TKey key, int amount)
+		public static void Increment<TKey>(this IDictionary<TKey, int> dictionary, TKey key, int amount = 1)
 		{
 			if (!dictionary.ContainsKey(key))
 			{

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Engine;
-using Engine.Api;
-using Engine.Schema.MathMod.GridEngine;
-using Versioned;
 
 namespace Collapsing
 {

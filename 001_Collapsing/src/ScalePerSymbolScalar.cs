@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Engine;
-using Engine.Api;
-using Versioned;
 
 namespace Collapsing
 {

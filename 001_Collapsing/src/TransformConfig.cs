@@ -1,5 +1,4 @@
 using Engine;
-using Engine.Schema.MathMod.Collect;
 
 namespace Collapsing
 {

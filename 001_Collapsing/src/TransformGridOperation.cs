@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Engine;
-using Engine.Schema.MathMod.Collect;
 
 namespace Collapsing
 {
