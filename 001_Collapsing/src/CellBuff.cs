@@ -50,4 +50,11 @@ namespace Collapsing
 
         public StackBehavior Behavior { get { return _behavior; } }
     }
+
+    /// <summary>
+    /// The plain buff kind that a CellBuffOperationConfig applies.
+    /// </summary>
+    public class CellBuffConfig : BuffConfig
+    {
+    }
 }

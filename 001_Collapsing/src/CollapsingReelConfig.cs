@@ -2,8 +2,7 @@ using System.Collections.Generic;
 
 namespace Collapsing {
 	/// <summary>
-	/// Read-only reel settings. No fields are set in this class, so they keep their defaults: null
-	/// lists, zero sizes and a seed of 0.
+	/// Read-only reel settings, filled from JSON by CollapsingReel.Load.
 	/// </summary>
 	public class CollapsingReelConfig	{
 		public string Name{ get { return name; } }

@@ -189,8 +189,8 @@ namespace Collapsing
                     }
                     
                     GridOperationWithResults newGridOperationWithResult = new GridOperationWithResults(selectedGridOperation, result);
-                    // Payouts holds one entry per grant of the result, each counted at
-                    // result.Payout.
+                    // Payouts holds one entry per grant of the result, each at the grant's own
+                    // amount.
                     this.ResourceGrants.AddRange(newGridOperationWithResult.Payouts);
 
 

@@ -33,15 +33,14 @@ namespace Collapsing
             Operation = operation;
             Result = result;
 
-            // One resource per grant modifier, each counted at the full result.Payout, not at the
-            // modifier's own amount.
+            // One resource per grant modifier, each counted at the modifier's own amount.
             var grandResources = new List<Resource>();
             //make sure we properly grant all of the resources that this operation has a modifier for
             foreach (var resourceGrant in result.ResourceGrants)
             {
                 var newResource = new Resource();
                 newResource.Name = resourceGrant.Name;
-                newResource.Count = result.Payout;
+                newResource.Count = resourceGrant.Amount;
 
                 grandResources.Add(newResource);
             }
@@ -56,8 +55,7 @@ namespace Collapsing
             string rtn = "";
             foreach (var item in WinningSymbols)
             {
-                // The format has two placeholders, so only X is written and Y is dropped.
-                rtn = string.Format("{0}, {1}", rtn, item.X, item.Y);
+                rtn = string.Format("{0}, ({1},{2})", rtn, item.X, item.Y);
             }
             return rtn;
         }

@@ -6,7 +6,7 @@ namespace Collapsing
         public double MaxMultiplier { get; set; }
 
         /// <summary>
-        /// With only a getter and no constructor, Weight is always 0.
+        /// The band's draw weight, filled by the config loader.
         /// </summary>
         public int Weight { get; }
 
