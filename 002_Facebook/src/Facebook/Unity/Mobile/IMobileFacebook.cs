@@ -1,5 +1,4 @@
 using System;
-using Facebook.MiniJSON;
 using Facebook.Unity.Mobile.Android;
 
 namespace Facebook.Unity.Mobile

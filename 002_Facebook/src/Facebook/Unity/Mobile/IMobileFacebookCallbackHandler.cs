@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 
 namespace Facebook.Unity.Mobile
 {
