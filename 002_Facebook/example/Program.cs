@@ -17,8 +17,8 @@ public class Program
         user.LastBundleConfig.Bundles.Add(new BundleDescription() { Name = "LuckySevens", LoadType = "remote" });
         user.LastBundleConfig.Bundles.Add(new BundleDescription() { Name = "GoldRush", LoadType = "remote" });
 
-        UILogic ui = Add<UILogic>("UI");
-        Add<IncentAdManager>("Ads");
+        UILogic ui = new GameObject("UI").AddComponent<UILogic>();
+        new GameObject("Ads").AddComponent<IncentAdManager>();
 
         Console.WriteLine("== Credit packages");
         CreditPackage onSale = new CreditPackage("Stack", "credits_499", 499, 0.2f, CreditPackage.DiscountType.Sale);
@@ -29,12 +29,12 @@ public class Program
         Console.WriteLine("50% sale: {0} credits, high cost {1}; 100% offer: {2} credits, high cost {3}", onSale.Quantity, onSale.DisplayHighCost, offer.Quantity, offer.DisplayHighCost);
 
         Console.WriteLine("== Lobby buy-credits buttons");
-        PurchaseLobbyLogic longLayout = Add<PurchaseLobbyLogic>("BuyCreditsLong", p =>
+        PurchaseLobbyLogic longLayout = EngineLoop.AddToScene<PurchaseLobbyLogic>("BuyCreditsLong", p =>
         {
             p.PurchaseButton = Button("BuyShort");
             p.PurchaseButtonLong = Button("BuyLong");
         });
-        PurchaseLobbyLogic shortLayout = Add<PurchaseLobbyLogic>("BuyCreditsShort", p => p.PurchaseButton = Button("BuyShortOnly"));
+        PurchaseLobbyLogic shortLayout = EngineLoop.AddToScene<PurchaseLobbyLogic>("BuyCreditsShort", p => p.PurchaseButton = Button("BuyShortOnly"));
         longLayout.OnPurchaseClose = () => Console.WriteLine("lobby: purchase dialog closed");
         longLayout.OnPurchaseComplete = () => Console.WriteLine("lobby: purchase complete");
         EngineLoop.Frame(0);
@@ -50,7 +50,7 @@ public class Program
         dialog.Close();
 
         Console.WriteLine("== Sweetener carousel");
-        PurchaseSweetenerCarouselLogic carousel = Add<PurchaseSweetenerCarouselLogic>("Carousel", c => c.Button = Button("CarouselButton"));
+        PurchaseSweetenerCarouselLogic carousel = EngineLoop.AddToScene<PurchaseSweetenerCarouselLogic>("Carousel", c => c.Button = Button("CarouselButton"));
         EngineLoop.Frame(0);
         carousel.Button.Click();
         carousel.Button.Click();
@@ -63,9 +63,9 @@ public class Program
         Console.WriteLine("dialog shown after both: {0}", ui.DialogManager.Current == null ? "none" : "one");
 
         Console.WriteLine("== VIP lobby page");
-        LobbyCardVIP prefab = Add<LobbyCardVIP>("VIPCard", c => c.gameObject.AddComponent<tk2dUIItem>(), false);
+        LobbyCardVIP prefab = EngineLoop.AddToScene<LobbyCardVIP>("VIPCard", c => c.gameObject.AddComponent<tk2dUIItem>(), false);
         GameObject cardParent = new GameObject("VIPCards");
-        VIPLobbyPage page = Add<VIPLobbyPage>("VIPPage", p =>
+        VIPLobbyPage page = EngineLoop.AddToScene<VIPLobbyPage>("VIPPage", p =>
         {
             p.SingleCardPrefab = prefab;
             p.SingleCardWidth = 200;
@@ -91,7 +91,7 @@ public class Program
         cards[5].GetComponent<tk2dUIItem>().Click();
 
         Console.WriteLine("== Watch to earn");
-        WatchToEarnLobbyLogic watch = Add<WatchToEarnLobbyLogic>("WatchToEarn", w =>
+        WatchToEarnLobbyLogic watch = EngineLoop.AddToScene<WatchToEarnLobbyLogic>("WatchToEarn", w =>
         {
             w.WatchToEarnButton = Button("WatchToEarnButton");
             w.WatchToEarnButton.gameObject.SetActive(false);
@@ -116,23 +116,6 @@ public class Program
         AdNetwork.RewardedAdReady = true;
         EngineLoop.Frame(1);
         Console.WriteLine("t={0}: script disabled, ad back, button shown {1}", EngineLoop.Time, watch.WatchToEarnButton.gameObject.activeSelf);
-    }
-
-    /// <summary>
-    /// Makes a game object with the script, sets its fields before the engine enables it, as a
-    /// scene file would, and leaves it active or not.
-    /// </summary>
-    private static T Add<T>(string name, Action<T> setUp = null, bool active = true) where T : MonoBehaviour, new()
-    {
-        GameObject gameObject = new GameObject(name);
-        gameObject.SetActive(false);
-        T script = gameObject.AddComponent<T>();
-        if(setUp != null)
-        {
-            setUp(script);
-        }
-        gameObject.SetActive(active);
-        return script;
     }
 
     /// <summary>

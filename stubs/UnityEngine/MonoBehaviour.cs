@@ -64,6 +64,20 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Puts a script on a new game object as a scene load does: its fields are set before the
+        /// engine enables it, and the object is left active or not.
+        /// </summary>
+        public static T AddToScene<T>(string name, System.Action<T> setFields, bool active = true) where T : MonoBehaviour, new()
+        {
+            GameObject gameObject = new GameObject(name);
+            gameObject.SetActive(false);
+            T script = gameObject.AddComponent<T>();
+            setFields(script);
+            gameObject.SetActive(active);
+            return script;
+        }
+
+        /// <summary>
         /// Runs one frame the given seconds after the last: Start on enabled scripts that have not
         /// had it, then every coroutine whose wait is over.
         /// </summary>
