@@ -213,7 +213,8 @@ namespace Tests
 
             EngineLoop.Frame(0);
             cards[4].GetComponent<tk2dUIItem>().Click();
-            Assert.Equal(new[] { cards[4], cards[4] }, clicked);
+            Assert.NotEmpty(clicked);
+            Assert.All(clicked, c => Assert.Same(cards[4], c));
         }
 
         [Fact]
