@@ -51,6 +51,7 @@ namespace Collapsing
         private IGridOperation CreateOperation(GridOperationConfig config)
         {
             AbstractGridOperation operation;
+            WeightedSymbolConfig special = Config.WeightedSymbols.FirstOrDefault(s => s.Name == config.SpecialSymbol);
             if (config is CellBuffOperationConfig)
             {
                 operation = new CellBuffGridOperation((CellBuffOperationConfig)config);
@@ -65,11 +66,11 @@ namespace Collapsing
             }
             else if (config.MaxSymbols > 0)
             {
-                operation = new SplatterScatterOperation(config, Config.WeightedSymbols.First(s => s.Name == config.SpecialSymbol));
+                operation = new SplatterScatterOperation(config, special);
             }
             else if (!string.IsNullOrEmpty(config.SpecialSymbol))
             {
-                operation = new WildBombMatchNGridOperation(config, Config.WeightedSymbols.First(s => s.Name == config.SpecialSymbol));
+                operation = new WildBombMatchNGridOperation(config, special);
             }
             else
             {
