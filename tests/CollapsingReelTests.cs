@@ -255,6 +255,11 @@ namespace Tests
             // node; 3 x multiplier 2 at three symbols matched.
             Assert.Equal(new[] { 15.0, 3.0, 6.0 }, payouts);
             Assert.Equal(new[] { 0.0, 0.0, 1.0 }, gems);
+
+            // MatchWithTransform has no bomb symbol: the scalar counts the match it places.
+            var transforming = Reel(Op("Transform", Transform) + "," + Op("GemMatch", "'$type': 'Collapsing.MatchWithTransformConfig, Collapsing', 'SymbolToMatch': 'gem', "), "ScalePerSymbolScalar");
+            transforming.PayoutScalar.NotifyOperationAdded(transforming.Operations[1]);
+            Assert.Equal(3, transforming.PayoutScalar.GetCurrentPayoutState());
         }
 
         [Fact]

@@ -224,6 +224,12 @@ namespace Collapsing
             return transformed;
         }
         //-------------------------------------------------------------
+
+        public override int SymbolsAffectedCount()
+        {
+            return Config.Length;
+        }
+        //-------------------------------------------------------------
     }
 
 }
