@@ -38,6 +38,8 @@ namespace Tests
 
         const string Transform = "'$type': 'Collapsing.TransformConfig, Collapsing', 'TransformInto': { 'Name': 'Gem', 'Wild': true, 'IsSpecial': true, 'PatternType': 'SmallSquare' }, ";
 
+        const string GemMatch = "'$type': 'Collapsing.MatchWithTransformConfig, Collapsing', 'SymbolToMatch': 'gem', ";
+
         static CollapsingReel Reel(string operations, string scalar = "PayPerSymbolPayoutScalar", int maxOperations = 3,
             string payouts = "{ 'MinMultiplier': 0, 'MaxMultiplier': 0, 'Weight': 1 }", int width = 5, int height = 5, uint seed = 7)
         {
@@ -161,7 +163,7 @@ namespace Tests
         [Fact]
         public void MatchWithTransformGrowsAMatchFromTheTransformedCell()
         {
-            var reel = Reel(Op("Transform", Transform) + "," + Op("GemMatch", "'$type': 'Collapsing.MatchWithTransformConfig, Collapsing', 'SymbolToMatch': 'gem', "));
+            var reel = Reel(Op("Transform", Transform) + "," + Op("GemMatch", GemMatch));
             var grid = new Grid(5, 5);
             Apply(reel, 0, grid);
             var gem = Filled(grid).Single(s => s.IsTransformed);
@@ -257,7 +259,7 @@ namespace Tests
             Assert.Equal(new[] { 0.0, 0.0, 1.0 }, gems);
 
             // MatchWithTransform has no bomb symbol: the scalar counts the match it places.
-            var transforming = Reel(Op("Transform", Transform) + "," + Op("GemMatch", "'$type': 'Collapsing.MatchWithTransformConfig, Collapsing', 'SymbolToMatch': 'gem', "), "ScalePerSymbolScalar");
+            var transforming = Reel(Op("Transform", Transform) + "," + Op("GemMatch", GemMatch), "ScalePerSymbolScalar");
             transforming.PayoutScalar.NotifyOperationAdded(transforming.Operations[1]);
             Assert.Equal(3, transforming.PayoutScalar.GetCurrentPayoutState());
         }
