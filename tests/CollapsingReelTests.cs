@@ -211,9 +211,15 @@ namespace Tests
             var state = new MachineState();
 
             reel.Spin(state);
+            var saved = state.Buffs.Clone();
             Assert.Empty(state.Buffs.Clone().TryApply(buff, cell).AddedBuffs);
             var second = reel.Spin(state);
             Assert.Empty(((CellBuffGridOperationResult)second[0].SelectedOperationsResults[0]).BuffedCells);
+            Assert.Single(state.Buffs.TryApply(buff, cell).AddedBuffs);
+
+            // A spin from a saved copy of the buffs ticks that copy's own counts.
+            state.Buffs = saved;
+            reel.Spin(state);
             Assert.Single(state.Buffs.TryApply(buff, cell).AddedBuffs);
         }
 

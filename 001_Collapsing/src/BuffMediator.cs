@@ -21,9 +21,8 @@ namespace Collapsing
         public BuffMediator Clone()
         {
             BuffMediator mediator = new BuffMediator();
-            // Copies the list but not the buffs in it, so ticking a shared CellBuff also changes
-            // it in the original.
-            mediator.Buffs = new List<CellBuff>(Buffs);
+            // Copies each buff, so ticking the clone's buffs leaves the original's counts alone.
+            mediator.Buffs = Buffs.Select(b => new CellBuff(b.Config, b.X, b.Y) { SpinsUntilExpire = b.SpinsUntilExpire }).ToList();
             return mediator;
         }
         public BuffAttemptResult TryApply(BuffConfig buffConfig, IEnumerable<Point> points)
