@@ -41,9 +41,9 @@ namespace Tests
         const string GemMatch = "'$type': 'Collapsing.MatchWithTransformConfig, Collapsing', 'SymbolToMatch': 'gem', ";
 
         static CollapsingReel Reel(string operations, string scalar = "PayPerSymbolPayoutScalar", int maxOperations = 3,
-            string payouts = "{ 'MinMultiplier': 0, 'MaxMultiplier': 0, 'Weight': 1 }", int width = 5, int height = 5, uint seed = 7)
+            string payouts = "{ 'MinMultiplier': 0, 'MaxMultiplier': 0, 'Weight': 1 }", int width = 5, int height = 5, uint seed = 7, string mask = null)
         {
-            var mask = string.Join(",", Enumerable.Repeat("[" + string.Join(",", Enumerable.Repeat("true", height)) + "]", width));
+            mask = mask ?? string.Join(",", Enumerable.Repeat("[" + string.Join(",", Enumerable.Repeat("true", height)) + "]", width));
             var config = CollapsingReel.Load<CollapsingReelConfig>("{ 'GridWidth': " + width + ", 'GridHeight': " + height
                 + ", 'GridMask': [" + mask + "], 'Seed': " + seed + ", 'PayoutScalarClass': '" + scalar
                 + "', 'OperationLimiterClass': 'UpToMaxOperationLimiter', 'Payouts': [" + payouts + "], "
@@ -102,6 +102,18 @@ namespace Tests
             }
             Assert.Equal(3, state.Data.PayoutSelected.Values.Single());
             Assert.True(state.Data.NodesExplored >= state.Data.SpinsAttempted);
+        }
+
+        [Fact]
+        public void MaskedCellsKeepTheirPlaceThroughTheCascade()
+        {
+            var mask = "[true,true,true],[true,false,true],[true,true,true]";
+            var reel = Reel(Op("Match3"), payouts: "{ 'MinMultiplier': 3, 'MaxMultiplier': 9, 'Weight': 1 }", width: 3, height: 3, mask: mask);
+
+            var nodes = reel.Spin(new MachineState());
+
+            Assert.True(nodes.Sum(n => n.Score) >= 3);
+            Assert.All(nodes, n => Assert.Equal(new[] { "1,1" }, n.Grid.Cells.Cast<GridCell>().Select(c => c.Symbol).Where(s => !s.CanHaveSymbol).Select(At)));
         }
 
         [Fact]

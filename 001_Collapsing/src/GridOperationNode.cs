@@ -264,16 +264,19 @@ namespace Collapsing
                     SymbolColumns[x].Add(new Symbol(x, this.Grid.Height - SymbolColumns[x].Count - 1, true));
                 }
 
-                // Only empty (new) and transformed symbols make up the final column; the count
-                // must equal Height, e.g. Height 5 with 2 removed gives 3 kept plus 2 new.
+                // Only empty (new) and transformed symbols fall; masked cells, which never hold a
+                // symbol, keep their row. Together they must equal Height, e.g. Height 5 with 2
+                // removed gives 3 kept plus 2 new.
                 var symbolQueue = SymbolColumns[x].Where(s => s.isEmpty() || s.IsTransformed ).ToList();
-                if (symbolQueue.Count != this.Grid.Height)
+                var maskedSymbols = SymbolColumns[x].Where(s => !s.CanHaveSymbol).OrderBy(s => s.Y).ToList();
+                if (symbolQueue.Count + maskedSymbols.Count != this.Grid.Height)
                 {
-                    throw new Exception(string.Format("Unmatched column heights in Final Symbol Queue Expected {0} got {1}", this.Grid.Height, symbolQueue.Count));
+                    throw new Exception(string.Format("Unmatched column heights in Final Symbol Queue Expected {0} got {1}", this.Grid.Height, symbolQueue.Count + maskedSymbols.Count));
                 }
                 // Columns run top to bottom, so reversing puts the bottom symbol at y = 0 and the
                 // new symbols at the top.
                 symbolQueue.Reverse();
+                maskedSymbols.ForEach(s => symbolQueue.Insert(s.Y, s));
 
                 for (int y = 0; y < this.Grid.Height; y++)
                 {
