@@ -333,14 +333,13 @@ namespace Tests
         public void GetMatchesFindsStraightAndBentRuns()
         {
             var reel = Reel(Op("Match3"));
-            var ace = reel.Config.WeightedSymbols[0];
-            var king = reel.Config.WeightedSymbols[1];
             Func<int[][], List<string>> matches = cells =>
             {
                 var grid = new Grid(5, 5);
                 foreach (var cell in cells)
                 {
-                    grid.PlaceSymbol(grid.GetSymbolAt(cell[0], cell[1]), cell[2] == 0 ? ace : king, false);
+                    // 0 is Ace, 1 King and 4 the wild Bomb.
+                    grid.PlaceSymbol(grid.GetSymbolAt(cell[0], cell[1]), reel.Config.WeightedSymbols[cell[2]], false);
                 }
                 return reel.Operations[0].GetMatches(grid).Select(At).OrderBy(s => s).ToList();
             };
@@ -349,6 +348,11 @@ namespace Tests
             Assert.Equal(new[] { "2,4", "4,4" }, matches(new[] { new[] { 2, 4, 0 }, new[] { 3, 4, 0 }, new[] { 4, 4, 0 }, new[] { 1, 4, 1 } }));
             Assert.Equal(new[] { "0,0", "1,1" }, matches(new[] { new[] { 0, 0, 1 }, new[] { 1, 0, 1 }, new[] { 1, 1, 1 } }));
             Assert.Empty(matches(new[] { new[] { 0, 0, 0 }, new[] { 1, 0, 0 }, new[] { 2, 0, 1 }, new[] { 1, 1, 1 } }));
+
+            // A wild joins a run of one kind, never two unlike kinds, at a run's start or inside a chain.
+            Assert.Equal(new[] { "0,0", "2,0" }, matches(new[] { new[] { 0, 0, 4 }, new[] { 1, 0, 1 }, new[] { 2, 0, 1 } }));
+            Assert.Empty(matches(new[] { new[] { 0, 0, 4 }, new[] { 1, 0, 0 }, new[] { 2, 0, 1 } }));
+            Assert.Empty(matches(new[] { new[] { 0, 0, 0 }, new[] { 1, 0, 4 }, new[] { 2, 0, 1 } }));
         }
     }
 }

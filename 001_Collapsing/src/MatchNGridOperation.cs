@@ -63,7 +63,7 @@ namespace Collapsing
                     symbolsToTheLeft.Add(grid.GetSymbolAt(x - i, y));
                 }
                 int numLeft = symbolsToTheLeft
-                    .Where(s => s != null && s.Config != null && s.Matches(currentSymbol))
+                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsToTheLeft)))
                     .Count();
                 if (numLeft == Config.Length)
                 {
@@ -84,7 +84,7 @@ namespace Collapsing
                 }
 
                 int numRight = symbolsToTheLeft
-                    .Where(s => s != null && s.Config != null && s.Matches(currentSymbol))
+                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsToTheLeft)))
                     .Count();
                 if (numRight == Config.Length)
                 {
@@ -104,7 +104,7 @@ namespace Collapsing
                 }
 
                 int numBelow = symbolsToTheLeft
-                    .Where(s => s != null && s.Config != null && s.Matches(currentSymbol))
+                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsToTheLeft)))
                     .Count();
                 if (numBelow == Config.Length)
                 {
@@ -124,7 +124,7 @@ namespace Collapsing
                 }
 
                 int numUp = symbolsToTheLeft
-                    .Where(s => s != null && s.Config != null && s.Matches(currentSymbol))
+                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsToTheLeft)))
                     .Count();
                 if (numUp == Config.Length)
                 {
@@ -135,7 +135,7 @@ namespace Collapsing
             // If no straight run matches, this searches for a bent chain through orthogonal
             // neighbours. CleanVisits must follow, because CrawlGrid leaves HasBeenVisited set and
             // stale flags would block later checks.
-            bool adjacentMatch = CrawlGrid(grid, currentSymbol, Config.Length - 1);
+            bool adjacentMatch = CrawlGrid(grid, currentSymbol, Config.Length - 1, currentSymbol.Config);
             grid.CleanVisits();
             if (adjacentMatch)
             {
@@ -147,12 +147,27 @@ namespace Collapsing
 
         //---------------------------------------------------------------------------------------
 
-        private bool CrawlGrid(Grid grid, Symbol startingCell, int depth)
+        /// <summary>
+        /// A straight run is compared with its first plain symbol, so a wild at its start does not
+        /// join two unlike kinds.
+        /// </summary>
+        private Symbol RunKind(List<Symbol> run)
+        {
+            return run.FirstOrDefault(s => s != null && s.Config != null && !s.Config.Wild) ?? run[0];
+        }
+
+        //---------------------------------------------------------------------------------------
+
+        /// <summary>
+        /// kind is the chain's first plain symbol, or a wild while the chain holds only wilds, so a
+        /// wild never joins two unlike kinds.
+        /// </summary>
+        private bool CrawlGrid(Grid grid, Symbol startingCell, int depth, SymbolConfig kind)
         {
             startingCell.HasBeenVisited = true;
             List<Symbol> siblings = grid.GetAllAdjacentSymbols(new Point(startingCell.X, startingCell.Y));
             List<Symbol> matchingSymbols = siblings
-                .Where(s => s != null && s.Config != null && !s.HasBeenVisited && s.Config.Matches(startingCell.Config))
+                .Where(s => s != null && s.Config != null && !s.HasBeenVisited && s.Config.Matches(kind))
                 .ToList();
             // The depth test comes after the starting cell is marked, so even a depth-zero call
             // leaves its flag set.
@@ -170,7 +185,7 @@ namespace Collapsing
                     // rest of this search.
                     symbol.HasBeenVisited = true;
 
-                    if (CrawlGrid(grid, symbol, depth - 1))
+                    if (CrawlGrid(grid, symbol, depth - 1, kind.Wild ? symbol.Config : kind))
                     {
                         return true;
                     }
