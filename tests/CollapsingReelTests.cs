@@ -238,7 +238,7 @@ namespace Tests
         [Fact]
         public void SplatterPlacesAScatterAndCountSymbolsOfOneKind()
         {
-            var reel = Reel(Op("Splatter", "'SpecialSymbol': 'Scatter', 'MinSymbols': 2, 'MaxSymbols': 5, "));
+            var reel = Reel(Op("Splatter", "'SpecialSymbol': 'Scatter', 'MinSymbols': 2, 'MaxSymbols': 4, "));
             var grid = new Grid(5, 5);
 
             var result = Apply(reel, 0, grid);
@@ -250,6 +250,11 @@ namespace Tests
             Assert.Equal(spawned.Count, reel.Operations[0].SymbolsAffectedCount());
             Assert.Single(spawned.Select(s => s.Config.Name).Distinct());
             Assert.Equal(placed.Count, result.GridPoints.Count);
+
+            // Equal bounds give exactly that count.
+            var exact = Reel(Op("Splatter", "'SpecialSymbol': 'Scatter', 'MinSymbols': 3, 'MaxSymbols': 3, "));
+            Apply(exact, 0, new Grid(5, 5));
+            Assert.Equal(3, exact.Operations[0].SymbolsAffectedCount());
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace Collapsing
 			operationResult = new GridOperationResult();
 
 			// Make sure we can fit the number of symbols in the grid.
-			Count = Rand.NextInt() % (this.MaxSymbols - this.MinSymbols) + this.MinSymbols;
+			Count = Rand.NextInt() % (this.MaxSymbols - this.MinSymbols + 1) + this.MinSymbols;
 
 			// Count + 1 covers the scatter symbol placed along with the spawned symbols.
 			double payout = payoutScalar.GetEstimatedPayout(Count + 1, this);
