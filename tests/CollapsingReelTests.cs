@@ -153,6 +153,14 @@ namespace Tests
                 Assert.InRange(Math.Max(Math.Abs(p.X - bomb.X), Math.Abs(p.Y - bomb.Y)), 1, 1);
             });
             Assert.Equal(3 + result.BlastedPoints.Count, result.GridPoints.Count);
+
+            // The budget check counts the chained bomb: a budget of exactly what the blast pays is refused.
+            var chained = Op("WildBomb", "'SpecialSymbol': 'Bomb', 'CascadeLength': 1, ");
+            double paid = Apply(Reel(chained), 0, new Grid(5, 5)).Payout;
+            reel = Reel(chained);
+            reel.PayoutScalar.ResetPayoutState();
+            GridOperationResult refused;
+            Assert.False(reel.Operations[0].TryApplyToGrid(paid, 0, reel.PayoutScalar, new Grid(5, 5), out refused));
         }
 
         [Fact]

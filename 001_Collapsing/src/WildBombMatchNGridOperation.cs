@@ -116,8 +116,8 @@ namespace Collapsing
 
             
 
-            // Second budget check, using Length plus the blasted count. It uses <=, so unlike the
-            // first check a result exactly at maxNegative is rejected.
+            // Second budget check, using Length plus the chained bombs and the blasted count. It
+            // uses <=, so unlike the first check a result exactly at maxNegative is rejected.
             if (DoesEstimatedPayoutFromBombExceedLimits(
                 remainingPayout, 
                 maxNegative, 
@@ -232,7 +232,7 @@ namespace Collapsing
             List<Symbol> selectedSymbols,
             List<Symbol> BlastedPoints)
         {
-            int effectCount = this.Config.Length;
+            int effectCount = this.Config.Length + this.Config.CascadeLength;
             effectCount += BlastedPoints.Count;
             double estimatedPayout = scalar.GetEstimatedPayout(effectCount, this);
 
