@@ -106,9 +106,13 @@ namespace Collapsing
 
             }
 		
-            // Past every threshold only the top tier's Score is returned, with no fallback to
-            // Multiplier. An empty hierarchy throws here.
-            return PayHierarchy[PayHierarchy.Length - 1].Score;
+            // Past every threshold the top tier pays, by the same Score-else-Multiplier rule. An
+            // empty hierarchy throws here.
+            if (PayHierarchy[PayHierarchy.Length - 1].Score > 0)
+            {
+                return PayHierarchy[PayHierarchy.Length - 1].Score;
+            }
+            return PayHierarchy[PayHierarchy.Length - 1].Multiplier;
         }
 
         /// <summary>
@@ -151,7 +155,8 @@ namespace Collapsing
 
         /// <summary>
         /// Same tier walk as GetScoreForMatches, keyed on Count and restricted to tiers listing the
-        /// symbol's name. A null symbol or no match gives the neutral 1.
+        /// symbol's name; past every threshold the top tier applies if it lists the symbol. A null
+        /// symbol or no match gives the neutral 1.
         /// </summary>
         public double GetMultiplierForSymbolsAFfected(int symbolsMatched, SymbolConfig symbol)
         {
@@ -173,6 +178,10 @@ namespace Collapsing
                 }
             }
 
+            if (this.PayHierarchy[this.PayHierarchy.Length - 1].Symbols.Where(s => s == symbol.Name).Count() != 0)
+            {
+                return this.PayHierarchy[this.PayHierarchy.Length - 1].Multiplier;
+            }
             return 1;
         }
 
