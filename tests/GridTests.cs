@@ -41,6 +41,14 @@ namespace Tests
         }
 
         [Fact]
+        public void SmallTIsTheRowAndColumnThroughItsCentre()
+        {
+            GridPattern.InitPatternsForGrid(5, 5);
+
+            Assert.Equal(new[] { "-1,0", "0,-1", "0,0", "0,1", "1,0" }, GridPattern.Patterns["SmallT"].Positions.Select(p => p.X + "," + p.Y).OrderBy(s => s));
+        }
+
+        [Fact]
         public void AdjacentSymbolsThrowOffTheBoardAndListNeighboursInOrder()
         {
             var grid = new Grid(3, 2);

@@ -102,9 +102,9 @@ namespace Collapsing
 
                 GridPattern.Patterns.Add("SmallT", GridPattern.FromArray(new int[3, 3]
                     {
-                        { 2,2,2 },
+                        { 0,2,0 },
                         { 2,1,2 },
-                        { 2,2,2 }
+                        { 0,2,0 }
                     }));
 
                 GridPattern.Patterns.Add("FullT", GridPattern.GenerateFullTGridPattern(width, height));
