@@ -213,8 +213,7 @@ namespace Tests
 
             EngineLoop.Frame(0);
             cards[4].GetComponent<tk2dUIItem>().Click();
-            Assert.NotEmpty(clicked);
-            Assert.All(clicked, c => Assert.Same(cards[4], c));
+            Assert.Same(cards[4], Assert.Single(clicked));
         }
 
         [Fact]

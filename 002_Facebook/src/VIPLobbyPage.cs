@@ -135,6 +135,11 @@ public class VIPLobbyPage : LobbyPage
             bool locked2 = locked || (modifier != null && bundle != null && modifier.Machines.IndexOf( bundle.Name ) != -1);
 
             activeCardGroup[i].Populate( bundle, locked2, LobbyCard.NewType.None );
+            // A card enabled by an earlier Populate already has its one click handler.
+            if ( EnabledCards.Contains( activeCardGroup[i] ) )
+            {
+                continue;
+            }
             // Because i is declared inside the loop, each handler captures its own card index.
             activeCardGroup[i].OnClick += (b) => { if ( OnCardClick != null ) OnCardClick( activeCardGroup[i] ); };
             EnabledCards.Add( activeCardGroup[i] );
