@@ -23,11 +23,13 @@ namespace Tests
             { 'Matches': 2, 'Score': 5, 'Multiplier': 2, 'Symbols': [ 'Ace', 'King', 'Queen', 'Jack' ], 'ResourceGrants': [ { 'Name': 'Gems', 'Amount': 1 } ] },
             { 'Matches': 4, 'Score': 10, 'Multiplier': 4, 'Symbols': [ 'Ace', 'King', 'Queen', 'Jack' ], 'ResourceGrants': [] } ] }";
 
-        static string Op(string name, string extra = "")
+        static string Op(string name, string extra = "", string grants = "")
         {
             return "{ " + extra + "'Name': '" + name + "', 'Weight': 1, 'Length': 3, 'BetResource': 'Credits', "
-                + "'ResourceGrant': [ { 'Name': 'Credits', 'Amount': 1 } ] }";
+                + "'ResourceGrant': [ { 'Name': 'Credits', 'Amount': 1 }" + grants + " ] }";
         }
+
+        const string TwoGems = ", { 'Name': 'Gems', 'Amount': 2 }";
 
         static string Buff(string behavior, int spins = 2)
         {
@@ -246,7 +248,7 @@ namespace Tests
         [Fact]
         public void SplatterPlacesAScatterAndCountSymbolsOfOneKind()
         {
-            var reel = Reel(Op("Splatter", "'SpecialSymbol': 'Scatter', 'MinSymbols': 2, 'MaxSymbols': 4, "));
+            var reel = Reel(Op("Splatter", "'SpecialSymbol': 'Scatter', 'MinSymbols': 2, 'MaxSymbols': 4, ", TwoGems));
             var grid = new Grid(5, 5);
 
             var result = Apply(reel, 0, grid);
@@ -258,6 +260,7 @@ namespace Tests
             Assert.Equal(spawned.Count, reel.Operations[0].SymbolsAffectedCount());
             Assert.Single(spawned.Select(s => s.Config.Name).Distinct());
             Assert.Equal(placed.Count, result.GridPoints.Count);
+            Assert.Equal(2, result.ResourceGrants.Single(r => r.Name == "Gems").Amount);
 
             // Equal bounds give exactly that count.
             var exact = Reel(Op("Splatter", "'SpecialSymbol': 'Scatter', 'MinSymbols': 3, 'MaxSymbols': 3, "));
@@ -272,7 +275,7 @@ namespace Tests
             var gems = new List<double>();
             foreach (var scalar in new[] { "PayPerSymbolPayoutScalar", "PayPerCollapseSymbolPayoutScalar", "ScalePerSymbolScalar" })
             {
-                var reel = Reel(Op("Match3"), scalar);
+                var reel = Reel(Op("Match3", grants: TwoGems), scalar);
                 Assert.Equal(scalar, reel.PayoutScalar.GetType().Name);
                 reel.PayoutScalar.ResetPayoutState();
                 reel.PayoutScalar.NotifyOperationAdded(reel.Operations[0]);
@@ -285,9 +288,10 @@ namespace Tests
             }
 
             // Per symbol: 3 x tier score 5 after one operation; 3 x tier score 1 at the first
-            // node; 3 x multiplier 2 at three symbols matched.
+            // node; 3 x multiplier 2 at three symbols matched. The operation's own Gems grant
+            // keeps its amount; the last scalar adds the tier's one.
             Assert.Equal(new[] { 15.0, 3.0, 6.0 }, payouts);
-            Assert.Equal(new[] { 0.0, 0.0, 1.0 }, gems);
+            Assert.Equal(new[] { 2.0, 2.0, 3.0 }, gems);
 
             // MatchWithTransform has no bomb symbol: the scalar counts the match it places.
             var transforming = Reel(Op("Transform", Transform) + "," + Op("GemMatch", GemMatch), "ScalePerSymbolScalar");

@@ -34,9 +34,9 @@ namespace Collapsing
             double winningAmount = 0;
             foreach (ResourceModifier rm in ResourceGrant)
             {
-                // Each grant gets the scalar's payout for all winning symbols; only rm's name and
-                // source carry over, so every grant entry gets the same scaled amount.
-                ResourceModifier r = new ResourceModifier(rm.Name, scalar.GetScaledPayout(grid, winningSymbols, this as IGridOperation), rm.Source);
+                // The bet-resource grant gets the scalar's payout for all winning symbols; any other
+                // grant keeps its own amount, as the scalar's grants below do.
+                ResourceModifier r = new ResourceModifier(rm.Name, rm.Name.ToLower() == BetResource.ToLower() ? scalar.GetScaledPayout(grid, winningSymbols, this as IGridOperation) : rm.Amount, rm.Source);
                 payouts.Add(r);
                 // Matched case-insensitively, so only grants named like the bet resource add to
                 // Payout; other grants still appear in ResourceGrants.

@@ -106,11 +106,11 @@ namespace Collapsing
 
 			// Apply the scale for the resource grant to each of the modifiers and get a total payout value.
 			double payout = 0;
-			// Every grant gets the same full scaled payout, but only the bet-resource grant adds
-			// to Payout.
+			// The bet-resource grant gets the full scaled payout and adds to Payout; any other
+			// grant keeps its own amount.
 			foreach (var mod in ResourceGrant)
 			{
-				ResourceModifier modifier = new ResourceModifier(mod.Name, scalar.GetScaledPayout(grid, winningSymbols, this), mod.Source);
+				ResourceModifier modifier = new ResourceModifier(mod.Name, mod.Name.ToLower() == BetResource.ToLower() ? scalar.GetScaledPayout(grid, winningSymbols, this) : mod.Amount, mod.Source);
 				resourceGrants.Add(modifier);
 
 				// Save off the main modifier
