@@ -34,13 +34,14 @@ namespace Collapsing
             double winningAmount = 0;
             foreach (ResourceModifier rm in ResourceGrant)
             {
-                // The bet-resource grant gets the scalar's payout for all winning symbols; any other
-                // grant keeps its own amount, as the scalar's grants below do.
-                ResourceModifier r = new ResourceModifier(rm.Name, rm.Name.ToLower() == BetResource.ToLower() ? scalar.GetScaledPayout(grid, winningSymbols, this as IGridOperation) : rm.Amount, rm.Source);
-                payouts.Add(r);
                 // Matched case-insensitively, so only grants named like the bet resource add to
                 // Payout; other grants still appear in ResourceGrants.
-                if (rm.Name.ToLower() == BetResource.ToLower())
+                bool betGrant = rm.Name.ToLower() == BetResource.ToLower();
+                // The bet-resource grant gets the scalar's payout for all winning symbols; any other
+                // grant keeps its own amount, as the scalar's grants below do.
+                ResourceModifier r = new ResourceModifier(rm.Name, betGrant ? scalar.GetScaledPayout(grid, winningSymbols, this as IGridOperation) : rm.Amount, rm.Source);
+                payouts.Add(r);
+                if (betGrant)
                 {
                     winningAmount += r.Amount;
                 }

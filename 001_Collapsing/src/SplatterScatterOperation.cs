@@ -110,11 +110,12 @@ namespace Collapsing
 			// grant keeps its own amount.
 			foreach (var mod in ResourceGrant)
 			{
-				ResourceModifier modifier = new ResourceModifier(mod.Name, mod.Name.ToLower() == BetResource.ToLower() ? scalar.GetScaledPayout(grid, winningSymbols, this) : mod.Amount, mod.Source);
+				bool betGrant = mod.Name.ToLower() == BetResource.ToLower();
+				ResourceModifier modifier = new ResourceModifier(mod.Name, betGrant ? scalar.GetScaledPayout(grid, winningSymbols, this) : mod.Amount, mod.Source);
 				resourceGrants.Add(modifier);
 
 				// Save off the main modifier
-				if (mod.Name.ToLower() == BetResource.ToLower())
+				if (betGrant)
 				{
 					payout += modifier.Amount;
 				}
