@@ -76,15 +76,15 @@ namespace Collapsing
             if (x <= grid.Width - 1 - Config.Length)
             {
                 //check to the right
-                List<Symbol> symbolsToTheLeft = new List<Symbol>();
-                symbolsToTheLeft.Add(currentSymbol);
+                List<Symbol> symbolsToTheRight = new List<Symbol>();
+                symbolsToTheRight.Add(currentSymbol);
                 for (int i = 1; i < Config.Length; ++i)
                 {
-                    symbolsToTheLeft.Add(grid.GetSymbolAt(x + i, y));
+                    symbolsToTheRight.Add(grid.GetSymbolAt(x + i, y));
                 }
 
-                int numRight = symbolsToTheLeft
-                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsToTheLeft)))
+                int numRight = symbolsToTheRight
+                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsToTheRight)))
                     .Count();
                 if (numRight == Config.Length)
                 {
@@ -96,15 +96,15 @@ namespace Collapsing
             if (y >= Config.Length - 1)
             {
                 //check below
-                List<Symbol> symbolsToTheLeft = new List<Symbol>();
-                symbolsToTheLeft.Add(currentSymbol);
+                List<Symbol> symbolsBelow = new List<Symbol>();
+                symbolsBelow.Add(currentSymbol);
                 for (int i = 1; i < Config.Length; ++i)
                 {
-                    symbolsToTheLeft.Add(grid.GetSymbolAt(x, y - i));
+                    symbolsBelow.Add(grid.GetSymbolAt(x, y - i));
                 }
 
-                int numBelow = symbolsToTheLeft
-                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsToTheLeft)))
+                int numBelow = symbolsBelow
+                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsBelow)))
                     .Count();
                 if (numBelow == Config.Length)
                 {
@@ -116,15 +116,15 @@ namespace Collapsing
             if (y <= grid.Height - 1 - Config.Length)
             {
                 //check above
-                List<Symbol> symbolsToTheLeft = new List<Symbol>();
-                symbolsToTheLeft.Add(currentSymbol);
+                List<Symbol> symbolsAbove = new List<Symbol>();
+                symbolsAbove.Add(currentSymbol);
                 for (int i = 1; i < Config.Length; ++i)
                 {
-                    symbolsToTheLeft.Add(grid.GetSymbolAt(x, y + i));
+                    symbolsAbove.Add(grid.GetSymbolAt(x, y + i));
                 }
 
-                int numUp = symbolsToTheLeft
-                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsToTheLeft)))
+                int numUp = symbolsAbove
+                    .Where(s => s != null && s.Config != null && s.Matches(RunKind(symbolsAbove)))
                     .Count();
                 if (numUp == Config.Length)
                 {
@@ -353,10 +353,10 @@ namespace Collapsing
                 // Candidates come from the neighbours of every symbol already in progress, not
                 // only the newest one, so the group may branch. searched stops the same cell from
                 // being tested twice.
-                foreach (Symbol datphase in progress.ToArray().Reverse())
+                foreach (Symbol progressSymbol in progress.ToArray().Reverse())
                 {
                     List<Symbol> possibleNext = grid.GetAdjacentEmptySymbolsSafeForSymbol(
-                        new Point(datphase.X, datphase.Y), symbol);
+                        new Point(progressSymbol.X, progressSymbol.Y), symbol);
                     foreach (Symbol currentPossibleNext in possibleNext)
                     {
                         if (searched.Contains(currentPossibleNext))
@@ -433,16 +433,16 @@ namespace Collapsing
 
             foreach (Symbol symbol in others)
             {
-                foreach (Symbol ativeElement in matched)
+                foreach (Symbol activeSymbol in matched)
                 {
-                    if (ativeElement.PositionHistory.Count < historyDepth + 1
+                    if (activeSymbol.PositionHistory.Count < historyDepth + 1
                         || symbol.PositionHistory.Count < historyDepth + 1)
                     {
                         continue;
                     }
 
                     // Depth 0 reads the last history entry, depth 1 the one before it.
-                    Point active = ativeElement.PositionHistory[ativeElement.PositionHistory.Count - historyDepth - 1];
+                    Point active = activeSymbol.PositionHistory[activeSymbol.PositionHistory.Count - historyDepth - 1];
                     Point next = symbol.PositionHistory[symbol.PositionHistory.Count - historyDepth - 1];
 
                     if (active.X == next.X && Math.Abs(active.Y - next.Y) == 1
