@@ -340,9 +340,9 @@ namespace Tests
             Assert.Equal(10, table.GetScoreForMatches(9));
             Assert.Equal(6, CollapsingReel.Load<PayPerSymbolConfig>(PayTable.Replace("'Score': 10, 'Multiplier': 4", "'Score': 0, 'Multiplier': 6")).GetScoreForMatches(9));
             new ScalePerSymbolScalar(table);
-            Assert.Equal(1, table.GetMultiplierForSymbolsAFfected(0, ace));
-            Assert.Equal(2, table.GetMultiplierForSymbolsAFfected(3, ace));
-            Assert.Equal(4, table.GetMultiplierForSymbolsAFfected(9, ace));
+            Assert.Equal(1, table.GetMultiplierForSymbolsAffected(0, ace));
+            Assert.Equal(2, table.GetMultiplierForSymbolsAffected(3, ace));
+            Assert.Equal(4, table.GetMultiplierForSymbolsAffected(9, ace));
             Assert.Equal("Gems", table.GetGrantsForSymbolsAffected(3, ace).Single().Name);
             Assert.Empty(table.GetGrantsForSymbolsAffected(9, ace));
         }

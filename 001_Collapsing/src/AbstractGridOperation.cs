@@ -21,7 +21,7 @@ namespace Collapsing
         {
             Name = config.Name;
             Weight = config.Weight;
-            BetResource = config.BetResouce;
+            BetResource = config.BetResource;
             ResourceGrant = config.ResourceGrant;
             Conditions = config.Conditions;
         }

@@ -25,7 +25,7 @@ namespace Collapsing
         /// Its value is matched case-insensitively against grant names to decide which grants count
         /// toward the payout.
         /// </summary>
-        public string BetResouce { get { return _betResource; } }
+        public string BetResource { get { return _betResource; } }
         public string SpecialSymbol { get { return _specialSymbol; } }
         public int CascadeLength { get { return _cascadeLength; } }
         public List<ResourceModifier> ResourceGrant { get { return _resourceGrant; } }

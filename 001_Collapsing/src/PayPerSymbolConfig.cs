@@ -158,7 +158,7 @@ namespace Collapsing
         /// symbol's name; past every threshold the top tier applies if it lists the symbol. A null
         /// symbol or no match gives the neutral 1.
         /// </summary>
-        public double GetMultiplierForSymbolsAFfected(int symbolsMatched, SymbolConfig symbol)
+        public double GetMultiplierForSymbolsAffected(int symbolsMatched, SymbolConfig symbol)
         {
             if (symbol == null)
             {

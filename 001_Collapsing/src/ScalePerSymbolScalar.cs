@@ -53,7 +53,7 @@ namespace Collapsing
             {
                 foreach (Symbol symbol in symbols)
                 {
-                    runningPayout += Config.GetMultiplierForSymbolsAFfected(SymbolsMatched, symbol.Config) * resourceModifier.Amount;
+                    runningPayout += Config.GetMultiplierForSymbolsAffected(SymbolsMatched, symbol.Config) * resourceModifier.Amount;
                 }
             }
 
