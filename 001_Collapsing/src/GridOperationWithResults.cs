@@ -34,7 +34,7 @@ namespace Collapsing
             Result = result;
 
             // One resource per grant modifier, each counted at the modifier's own amount.
-            var grandResources = new List<Resource>();
+            var grantedResources = new List<Resource>();
             //make sure we properly grant all of the resources that this operation has a modifier for
             foreach (var resourceGrant in result.ResourceGrants)
             {
@@ -42,10 +42,10 @@ namespace Collapsing
                 newResource.Name = resourceGrant.Name;
                 newResource.Count = resourceGrant.Amount;
 
-                grandResources.Add(newResource);
+                grantedResources.Add(newResource);
             }
 
-            Payouts = new List<Resource>(grandResources);
+            Payouts = new List<Resource>(grantedResources);
         }
 
      

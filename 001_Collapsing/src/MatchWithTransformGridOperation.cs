@@ -77,19 +77,19 @@ namespace Collapsing
 
             // A candidate kind must match the start's current config, must not be special, and
             // must not be dirty on any group cell.
-            var tranferable = WeightedSymbols
+            var transferable = WeightedSymbols
                             .Where(s => s.Matches(selectedStartingSymbol.CurrentSymbolConfig)
                                      && IsConfigAllowedInDirtySymbols(s, winningSymbols)
                                      && !s.IsSpecial);
 
-            WeightedTable<WeightedSymbolConfig> TranfersToSelectFrom = new WeightedTable<WeightedSymbolConfig>(
-                    (s) => s.Weight, tranferable);
+            WeightedTable<WeightedSymbolConfig> TransfersToSelectFrom = new WeightedTable<WeightedSymbolConfig>(
+                    (s) => s.Weight, transferable);
 
             // Stops the modulo below from running against an empty table.
-            if (TranfersToSelectFrom.Sum == 0) return false;
+            if (TransfersToSelectFrom.Sum == 0) return false;
 
             var selectedTransferredSymbol
-                = TranfersToSelectFrom.Select(Rand.NextInt() % TranfersToSelectFrom.Sum);
+                = TransfersToSelectFrom.Select(Rand.NextInt() % TransfersToSelectFrom.Sum);
 
             // The start keeps its symbol. The blast pattern is read from this config.
             var originalSymbol = selectedStartingSymbol.CurrentSymbolConfig;

@@ -149,13 +149,13 @@ namespace Collapsing
                 BombablePoints);
 
             // The payout covers the fuse, every bomb and every blasted cell.
-            var totalEffectedSymbols = possibleFuseSymbols
+            var totalAffectedSymbols = possibleFuseSymbols
                 .ToList();
 
-            totalEffectedSymbols
+            totalAffectedSymbols
                 .AddRange(BombPoints);
 
-            totalEffectedSymbols
+            totalAffectedSymbols
                 .AddRange(BombablePoints);
 
             var payoutResult = new GridOperationResult();
@@ -163,7 +163,7 @@ namespace Collapsing
                 payoutResult, 
                 scalar, 
                 grid, 
-                totalEffectedSymbols);
+                totalAffectedSymbols);
 
             // The chained bombs are added after the payout is computed. They are listed in
             // BlastedPoints without being counted twice in the payout.
