@@ -83,12 +83,12 @@ namespace Collapsing
 
 			for (int i = 0; i < Count; i++)
 			{
-				Symbol selectedCell2 = lookupTable.Select(Rand.NextInt() % lookupTable.Sum);
+				Symbol spawnCell = lookupTable.Select(Rand.NextInt() % lookupTable.Sum);
 				// Each selected cell is removed from the table, so spawned cells never repeat.
-				lookupTable.Remove(selectedCell2);
+				lookupTable.Remove(spawnCell);
 
-				grid.PlaceSymbol(selectedCell2, selectedConfig, true);
-				foundSymbols.Add(selectedCell2);
+				grid.PlaceSymbol(spawnCell, selectedConfig, true);
+				foundSymbols.Add(spawnCell);
 			}
 
 			// This may uncover some special symbols under existing scatters.

@@ -14,11 +14,11 @@ namespace Collapsing
             StringBuilder sb = new StringBuilder();
 
             var longest = 0;
-            foreach (List<Symbol> b in SymbolColumns)
+            foreach (List<Symbol> column in SymbolColumns)
             {
-                if (b.Count > longest)
+                if (column.Count > longest)
                 {
-                    longest = b.Count;
+                    longest = column.Count;
                 }
             }
 
@@ -27,11 +27,11 @@ namespace Collapsing
             for (int row = (longest) - 1; row >= 0; row--)
             {
                 var sbLine = "";
-                foreach (List<Symbol> b in SymbolColumns)
+                foreach (List<Symbol> column in SymbolColumns)
                 {
-                    if (b.Count > row)
+                    if (column.Count > row)
                     {
-                        sbLine += b[row] + "\t";
+                        sbLine += column[row] + "\t";
                     }
                     else
                     {
