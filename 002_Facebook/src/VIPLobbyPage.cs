@@ -132,9 +132,9 @@ public class VIPLobbyPage : LobbyPage
                 bundle = bundles[y];
             }
 
-            bool locked2 = locked || (modifier != null && bundle != null && modifier.Machines.IndexOf( bundle.Name ) != -1);
+            bool cardLocked = locked || (modifier != null && bundle != null && modifier.Machines.IndexOf( bundle.Name ) != -1);
 
-            activeCardGroup[i].Populate( bundle, locked2, LobbyCard.NewType.None );
+            activeCardGroup[i].Populate( bundle, cardLocked, LobbyCard.NewType.None );
             // A card enabled by an earlier Populate already has its one click handler.
             if ( EnabledCards.Contains( activeCardGroup[i] ) )
             {
