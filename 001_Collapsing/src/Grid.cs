@@ -280,8 +280,7 @@ namespace Collapsing
 
         public List<Symbol> GetAdjacentEmptySymbols(Point position)
         {
-            var results = GetAdjacentSymbols(position).Where(c => c.isEmpty()).ToList();
-            return results;
+            return GetAdjacentSymbols(position).Where(c => c.isEmpty()).ToList();
         }
 
         /// <summary>
@@ -421,8 +420,7 @@ namespace Collapsing
 
         internal bool IsInGrid(Point position)
         {
-            var result = (position.X >= 0 && position.X < Width && position.Y >= 0 && position.Y < Height);
-            return result;
+            return position.X >= 0 && position.X < Width && position.Y >= 0 && position.Y < Height;
         }
 
 

@@ -151,8 +151,7 @@ namespace Collapsing
                     break;
                 }
 
-                // Sum is cast to int, so weights are assumed to total within int range.
-                IGridOperation selectedGridOperation = gridOperationTable.Select((int)Rand.Next(gridOperationTable.Sum));
+                IGridOperation selectedGridOperation = gridOperationTable.Select(Rand.Next(gridOperationTable.Sum));
 
                 if (selectedGridOperation.BetResource == null || selectedGridOperation.BetResource == "")
                 {

@@ -45,7 +45,7 @@ namespace Collapsing
                 grantedResources.Add(newResource);
             }
 
-            Payouts = new List<Resource>(grantedResources);
+            Payouts = grantedResources;
         }
 
      

@@ -243,9 +243,7 @@ namespace Collapsing
             WeightedTable<WeightedSymbolConfig> selectionTable = new WeightedTable<WeightedSymbolConfig>(
                 (s) => s.Weight, WeightedSymbols.Where( i => !i.Wild && !i.IsSpecial ));
 
-            WeightedSymbolConfig selectedSymbolConfig = selectionTable.Select(Rand.NextInt() % selectionTable.Sum);
-
-            return selectedSymbolConfig;
+            return selectionTable.Select(Rand.NextInt() % selectionTable.Sum);
         }
 
         //---------------------------------------------------------------------------------------

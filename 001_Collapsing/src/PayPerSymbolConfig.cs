@@ -144,7 +144,7 @@ namespace Collapsing
                 float percentThrough = 0;
                 if (diff > 0)
                 {
-                    percentThrough = (float)(state - this.PayHierarchy[minConfig].Matches) / (float)diff;
+                    percentThrough = (float)(state - this.PayHierarchy[minConfig].Matches) / diff;
                 }
 
                 // Only this branch is capped at 1; the branch above can exceed 1 once state passes

@@ -36,8 +36,7 @@ namespace Collapsing
 
         public double GetScaledPayout(Grid grid, List<Symbol> symbols, IGridOperation operation)
         {
-            var total = this.GetEstimatedPayout(symbols.Count, operation);
-            return total;
+            return this.GetEstimatedPayout(symbols.Count, operation);
         }
 
         /// <summary>

@@ -33,9 +33,7 @@ namespace Collapsing
 
         public double GetEstimatedPayout(int symbolCount, IGridOperation operation)
         {
-			double runningPayout = 0;
-
-			return runningPayout;
+			return 0;
         }
 
         /// <summary>

@@ -192,7 +192,6 @@ namespace Collapsing {
 		/// </summary>
 		public Symbol Clone(){
 			Symbol clone = new Symbol(this.X, this.Y, this.CanHaveSymbol);
-			clone.PositionHistory = new List<Point>();
 			clone.PositionHistory = this.PositionHistory.ToList<Point>();
 			clone.Neighbors = this.Neighbors.ToList<NeighborAtTime>();
 			clone.EligableForJunkWild = this.EligableForJunkWild;

@@ -60,8 +60,7 @@ public class SymbolConfig
         {
 
             //if wild
-            var result = (other.Name == this.Name || other.Wild) || this.Wild;
-            return result;
+            return (other.Name == this.Name || other.Wild) || this.Wild;
         }
 
         /// <summary>

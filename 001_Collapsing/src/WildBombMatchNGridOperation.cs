@@ -61,8 +61,6 @@ namespace Collapsing
 
             // The fuse is the group without its starting cell, which takes the bomb.
             List<Symbol> possibleFuseSymbols
-                = new List<Symbol>();
-            possibleFuseSymbols
                 = selectedSymbols
                 .ToList();
             possibleFuseSymbols.Remove(startingSymbol);
