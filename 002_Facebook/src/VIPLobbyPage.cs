@@ -81,9 +81,6 @@ public class VIPLobbyPage : LobbyPage
             return;
         }
 
-        float halfwidth = SingleCardWidth / 2;
-        float halfheight = SingleCardHeight / 2;
-
         Cards1x1 = new LobbyCard[CellCount];
         for ( int i = 0; i < CellCount; i++ )
         {
